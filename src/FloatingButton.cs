@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class FloatingButton : MonoBehaviour {
+
+	private UIWidget thisWidget;
+	public int size;
+	public enum Location
+	{
+		Left,Right,Center
+	}
+	public Location location;
+	/// <summary>
+	/// Subscribes to the static event but never unsubscribes, so a destroyed button stays
+	/// referenced by the event.
+	/// </summary>
+	void Awake () {
+		GUIScaling.ScreenChanged += GUIScaling_ScreenChanged;
+	}
+
+	void GUIScaling_ScreenChanged()
+	{
+		if (thisWidget == null)
+		{
+			thisWidget = GetComponent<UIWidget>();
+		}
+
+		// Applies the square size on every screen change.
+		thisWidget.width = size;
+		thisWidget.height = size;
+	}
+	
+}
