@@ -244,9 +244,8 @@ public class GUIScaling : MonoBehaviour
 		var cWidth = Mathf.Abs(uur.x - uul.x);
 		var cHeight = Mathf.Abs(uur.y - uul.y);
 		Rect cameraRect = new Rect(uul.x, uul.y, cWidth, cHeight);
-		// The rect is passed by value and the result is not used, so the margin has no effect on
-		// the camera rect.
-		TransformHelper.AddMargin(cameraRect, new Vector4(10, 10, 10, 10));
+		// The rect comes back inset by 10 pixels on each side.
+		cameraRect = TransformHelper.AddMargin(cameraRect, new Vector4(10, 10, 10, 10));
 		// The main camera renders only inside the area framed by the shadow.
 		Camera.main.pixelRect = cameraRect;
 

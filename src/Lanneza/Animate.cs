@@ -93,7 +93,7 @@ namespace Lanneza
 				
 				// A zero duration divides by zero here; the result is Infinity or NaN instead of
 				// ending cleanly.
-				float normalizedTime = currentAniTime / duration;
+				float normalizedTime = Mathf.Clamp (currentAniTime / duration, 0f, 1f);
 				float easedPercentage = SineEaseInOutPercentage(normalizedTime);
 
 				percentage = easedPercentage;
@@ -103,12 +103,6 @@ namespace Lanneza
 					               Color.green, duration * 2);
 				}
 				
-				// The loop ends when time reaches the duration without a final step at 1, so the
-				// object stops at the last eased value short of the target.
-				normalizedTime = Mathf.Clamp (normalizedTime, 0f, 1f);
-				if (Mathf.Approximately (normalizedTime, 1f)) {
-					break;
-				}
 				// A zero rotateAround means none, so an orbit about the world origin cannot be
 				// requested.
 				if (rotateAround == default(Vector3) && lookAtTarget == null) {
@@ -117,6 +111,10 @@ namespace Lanneza
 					AnimateWithRotateAround(obj, rotateAround, rotateDir, startPos, startRot, rotationDifference, newPosition);
 				} else if (lookAtTarget != null) {
 					AnimateWithLookAt (obj, newPosition, lookAtTarget, startPos, startRot, newRotation, lookatRotationDifference);
+				}
+				// The loop ends after the step at 1, so the last step lands on the target.
+				if (Mathf.Approximately (normalizedTime, 1f)) {
+					break;
 				}
 
 				currentAniTime += Time.deltaTime;

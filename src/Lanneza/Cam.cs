@@ -81,8 +81,8 @@ namespace Lanneza
 		/// <param name="fov">Fov.</param>
 		public static float CameraDistanceToEncapsulateBounds(float aspect, Bounds b, float margin, float fov)
 		{
-			// This is half the bounds' height plus margin, yet it is used below as a full height.
-			float targetHeight = b.extents.y + margin;
+			// The bounds' full height plus margin.
+			float targetHeight = b.extents.y * 2 + margin;
 			
 			Vector3 b_max_ = b.max;
 			Vector3 center = b.center;

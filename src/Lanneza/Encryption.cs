@@ -24,7 +24,7 @@ namespace Lanneza {
 
 			rijndaelManaged.Padding = PaddingMode.PKCS7;
 
-			ICryptoTransform transform = rijndaelManaged.CreateEncryptor(Key, null);
+			ICryptoTransform transform = rijndaelManaged.CreateEncryptor(Key, new byte[16]);
 			//A interface for creating encryptors
 
 			using (MemoryStream memoryStream = new MemoryStream())
@@ -62,7 +62,7 @@ namespace Lanneza {
 
 			rijndaelManaged.Padding = PaddingMode.PKCS7;
 
-			ICryptoTransform transform = rijndaelManaged.CreateDecryptor(Key, null);
+			ICryptoTransform transform = rijndaelManaged.CreateDecryptor(Key, new byte[16]);
 			//A interface for creating Decryptors
 
 			MemoryStream memoryStream = new MemoryStream(bytes);
@@ -72,7 +72,10 @@ namespace Lanneza {
 
 			byte[] fromEncrypt = new byte[bytes.Length];
 
-			int length = csDecrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
+			// A Read may return only part of the text, so read until the stream ends.
+			int length = 0, read;
+			while ((read = csDecrypt.Read(fromEncrypt, length, fromEncrypt.Length - length)) > 0)
+				length += read;
 
 			memoryStream.Close();
 			csDecrypt.Close();

@@ -76,7 +76,10 @@ namespace Lanneza
 					continue;
 				}
 
-				GetTouchActions ();
+				if (Input.touchSupported)
+					GetTouchActions ();
+				else
+					GetMouseActions ();
 				ParseTouches ();
 				
 				yield return null;

@@ -1,0 +1,21 @@
+// Stand-in for the Unity engine: Random.
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static readonly System.Random rng = new System.Random ();
+
+		// max is exclusive; min when max <= min.
+		public static int Range (int min, int max)
+		{
+			return max > min ? rng.Next (min, max) : min;
+		}
+
+		// Both ends inclusive.
+		public static float Range (float min, float max)
+		{
+			float t = rng.Next (0, 0x1000001) / (float)0x1000000;
+			return min + (max - min) * t;
+		}
+	}
+}

@@ -1,0 +1,52 @@
+// Stand-in for the Unity engine: Rect. Position x, y (its minimum corner) and size width, height.
+namespace UnityEngine
+{
+	public struct Rect
+	{
+		public Rect (float x, float y, float width, float height)
+		{
+			this.x = x;
+			this.y = y;
+			this.width = width;
+			this.height = height;
+		}
+
+		public float x { get; set; }
+		public float y { get; set; }
+		public float width { get; set; }
+		public float height { get; set; }
+
+		public float xMin { get { return x; } }
+		public float yMin { get { return y; } }
+		public float xMax { get { return x + width; } }
+		public float yMax { get { return y + height; } }
+
+		// The minimum edges are inside, the maximum edges outside.
+		public bool Contains (Vector2 point)
+		{
+			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+		}
+
+		public bool Contains (Vector3 point)
+		{
+			return Contains ((Vector2)point);
+		}
+
+		public static bool operator == (Rect a, Rect b)
+		{
+			return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
+		}
+
+		public static bool operator != (Rect a, Rect b) { return !(a == b); }
+
+		public override bool Equals (object other)
+		{
+			return other is Rect && this == (Rect)other;
+		}
+
+		public override int GetHashCode ()
+		{
+			return x.GetHashCode () ^ (width.GetHashCode () << 2) ^ (y.GetHashCode () >> 2) ^ (height.GetHashCode () >> 1);
+		}
+	}
+}
