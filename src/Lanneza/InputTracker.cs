@@ -267,10 +267,9 @@ namespace Lanneza
 							hoverObj = hit.collider.gameObject; //set new hover object
 							HoverStart ();
 						}
-						hoverObj = hit.collider.gameObject;
 
 						//it's still the same hover object
-						if (state != State.Hover)
+						else if (state != State.Hover)
 						{
 							HoverStart ();
 						}

@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Reflection.Emit;
 
 namespace UnityEngine
 {
@@ -115,8 +116,14 @@ namespace UnityEngine
 			foreach (FieldInfo f in t.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!f.IsLiteral && !f.IsInitOnly)
 					f.SetValue (null, f.FieldType.IsValueType ? Activator.CreateInstance (f.FieldType) : null);
-			if (t.TypeInitializer != null)
-				t.TypeInitializer.Invoke (null, null);
+			if (t.TypeInitializer == null)
+				return;
+			// The runtime runs a type initializer once; called from IL, it sets the fields up again.
+			var init = new DynamicMethod ("reload", null, Type.EmptyTypes, t.Module, true);
+			ILGenerator il = init.GetILGenerator ();
+			il.Emit (OpCodes.Call, t.TypeInitializer);
+			il.Emit (OpCodes.Ret);
+			init.Invoke (null, null);
 		}
 
 		static List<MonoBehaviour> Scripts ()
