@@ -109,7 +109,6 @@ public class UITests : SceneTest
 		Near (new Rect (104, 54, 816, 610), scene.mainCamera.pixelRect);
 		Screen.width = 800;
 		Screen.height = 600;
-		scene.uiRoot.transform.localScale = Vector3.one * (2f / 600); // as NGUI's UIRoot keeps it
 		Player.RunFrame ();
 		Layout (802, 602, 102, 612, new Vector3 (95, 507), new Vector3 (-351, 101), new Vector3 (0, -251));
 		Near (new Rect (104, 54, 592, 442), scene.mainCamera.pixelRect);

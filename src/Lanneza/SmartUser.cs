@@ -27,15 +27,8 @@ namespace Lanneza
 			SmartDBConn conn = new SmartDBConn(appKey, delegate(XmlDocument response)
 			{
 				XmlElement data = response["data"];
-				XmlElement name = data["name"];
-				XmlElement replyMail = data["mail"];
-				if(name == null || replyMail == null)
-				{
-					if(callbackOnError != null) callbackOnError("Login reply has no name or mail");
-					return;
-				}
-				Name = name.InnerText;
-				Mail = replyMail.InnerText;
+				Name = data["name"].InnerText;
+				Mail = data["mail"].InnerText;
 				LoggedIn = true;
 				if(callback != null) callback(response);
 			}, callbackOnError);

@@ -121,6 +121,15 @@ public class UIRoot : MonoBehaviour
 	/// Pixels to UI units; 1 unless the host sets it.
 	/// </summary>
 	public float pixelSizeAdjustment = 1f;
+
+	/// <summary>
+	/// Keeps the root scaled so that one UI unit is one pixel (times pixelSizeAdjustment) under
+	/// an orthographic UI camera of size 1, whatever the screen height.
+	/// </summary>
+	void Update ()
+	{
+		transform.localScale = Vector3.one * (2f / (Screen.height * pixelSizeAdjustment));
+	}
 }
 
 public class UIInput : MonoBehaviour
