@@ -36,14 +36,12 @@ public class InvGameItem
 		Legendary,
 	}
 
-	public int baseItemID;
 	public InvBaseItem baseItem;
 	public Quality quality = Quality.Sturdy;
 	public int itemLevel = 1;
 
 	public InvGameItem (int id, InvBaseItem bi)
 	{
-		baseItemID = id;
 		baseItem = bi;
 	}
 }

@@ -45,18 +45,16 @@ public class UIButton : MonoBehaviour
 	public Color pressed = new Color(0.72f, 0.72f, 0.72f, 1f);
 	public Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 
-	[SerializeField] GameObject mTweenTarget;
 	[SerializeField] bool mIsEnabled = true;
 	bool mDefaultSet;
 	Color mDefaultColor;
 
 	/// <summary>
-	/// The object whose widget shows the button's state: the button's own object unless set.
+	/// The object whose widget shows the button's state: the button's own object.
 	/// </summary>
 	public GameObject tweenTarget
 	{
-		get { return mTweenTarget != null ? mTweenTarget : gameObject; }
-		set { mTweenTarget = value; }
+		get { return gameObject; }
 	}
 
 	/// <summary>

@@ -29,12 +29,11 @@ public class UIWidget : MonoBehaviour
 	public int width { get { return mWidth; } set { mWidth = value; } }
 	public int height { get { return mHeight; } set { mHeight = value; } }
 	public Color color { get { return mColor; } set { mColor = value; } }
-	public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
+	public Pivot pivot { set { mPivot = value; } }
 
 	public float alpha
 	{
 		get { return mColor.a; }
-		set { mColor.a = value; }
 	}
 
 	/// <summary>
@@ -156,7 +155,6 @@ public class UISlider : MonoBehaviour
 
 public class UIToggle : MonoBehaviour
 {
-	public bool value;
 }
 
 /// <summary>

@@ -13,9 +13,7 @@ namespace UnityEngine
 		}
 
 		public Vector3 center { get { return mCenter; } }
-		public Vector3 size { get { return mExtents * 2f; } }
 		public Vector3 extents { get { return mExtents; } }
-		public Vector3 min { get { return mCenter - mExtents; } }
 		public Vector3 max { get { return mCenter + mExtents; } }
 	}
 }

@@ -25,14 +25,7 @@ namespace UnityEngine
 			return gameObject.GetComponent (type);
 		}
 
-		public T[] GetComponentsInChildren<T> ()
-		{
-			return gameObject.GetComponentsInChildren<T> ();
-		}
-
 		public Camera camera { get { return gameObject.camera; } }
-
-		public Renderer renderer { get { return gameObject.renderer; } }
 	}
 
 	public class Behaviour : Component

@@ -13,13 +13,8 @@ namespace UnityEngine
 
 	public sealed class GUILayoutOption
 	{
-		internal readonly string type;
-		internal readonly float value;
-
-		internal GUILayoutOption(string type, float value)
+		internal GUILayoutOption()
 		{
-			this.type = type;
-			this.value = value;
 		}
 	}
 
@@ -131,7 +126,7 @@ namespace UnityEngine
 			return GUI.enabled && clicks.Remove(text);
 		}
 
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption("Height", height); }
+		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
+		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 	}
 }

@@ -11,15 +11,11 @@ namespace UnityEngine
 		public const float Infinity = float.PositiveInfinity;
 		public const float Epsilon = float.Epsilon;
 
-		public static float Sin (float f) { return (float)Math.Sin (f); }
 		public static float Cos (float f) { return (float)Math.Cos (f); }
 		public static float Tan (float f) { return (float)Math.Tan (f); }
 		public static float Atan (float f) { return (float)Math.Atan (f); }
-		public static float Atan2 (float y, float x) { return (float)Math.Atan2 (y, x); }
-		public static float Sqrt (float f) { return (float)Math.Sqrt (f); }
 		public static float Pow (float f, float p) { return (float)Math.Pow (f, p); }
 		public static float Abs (float f) { return Math.Abs (f); }
-		public static float Min (float a, float b) { return a < b ? a : b; }
 		public static float Max (float a, float b) { return a > b ? a : b; }
 
 		public static float Clamp (float value, float min, float max)
@@ -46,7 +42,6 @@ namespace UnityEngine
 		// Halves round to the even neighbour, as in Unity.
 		public static float Round (float f) { return (float)Math.Round (f); }
 		public static int RoundToInt (float f) { return (int)Math.Round (f); }
-		public static float Floor (float f) { return (float)Math.Floor (f); }
 		public static int FloorToInt (float f) { return (int)Math.Floor (f); }
 
 		// Equal within a millionth of the larger magnitude (or a few of the smallest floats near 0).

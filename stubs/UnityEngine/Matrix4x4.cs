@@ -6,7 +6,6 @@ namespace UnityEngine
 		public float m00, m01, m02, m03;
 		public float m10, m11, m12, m13;
 		public float m20, m21, m22, m23;
-		public float m30, m31, m32, m33;
 
 		// Translation * rotation * scale: scales first, then rotates, then moves.
 		public void SetTRS (Vector3 pos, Quaternion q, Vector3 s)
@@ -24,10 +23,6 @@ namespace UnityEngine
 			m03 = pos.x;
 			m13 = pos.y;
 			m23 = pos.z;
-			m30 = 0f;
-			m31 = 0f;
-			m32 = 0f;
-			m33 = 1f;
 		}
 
 		// Affine transform of a point (the bottom row is not used).

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
 	}
 
@@ -56,7 +55,6 @@ namespace UnityEngine
 				if (c.enabled && c.HitDistance (ray, out d) && d <= maxDistance && (!found || d < hitInfo.distance)) {
 					hitInfo.collider = c;
 					hitInfo.distance = d;
-					hitInfo.point = ray.GetPoint (d);
 					found = true;
 				}
 			}

@@ -12,9 +12,6 @@ namespace UnityEngine
 			mDistance = -Vector3.Dot (mNormal, inPoint);
 		}
 
-		public Vector3 normal { get { return mNormal; } }
-		public float distance { get { return mDistance; } }
-
 		// enter is the distance along the ray to the plane: 0 for a parallel ray, negative (and
 		// false) for a plane behind the ray.
 		public bool Raycast (Ray ray, out float enter)

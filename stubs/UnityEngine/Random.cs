@@ -10,12 +10,5 @@ namespace UnityEngine
 		{
 			return max > min ? rng.Next (min, max) : min;
 		}
-
-		// Both ends inclusive.
-		public static float Range (float min, float max)
-		{
-			float t = rng.Next (0, 0x1000001) / (float)0x1000000;
-			return min + (max - min) * t;
-		}
 	}
 }

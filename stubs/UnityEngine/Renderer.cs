@@ -21,10 +21,6 @@ namespace UnityEngine
 				}
 				return sharedMaterial;
 			}
-			set {
-				sharedMaterial = value;
-				instanced = true;
-			}
 		}
 	}
 }

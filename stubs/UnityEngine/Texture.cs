@@ -5,11 +5,11 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3 }
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Bilinear, Trilinear }
 
-	public enum TextureWrapMode { Repeat, Clamp }
+	public enum TextureWrapMode { Repeat }
 
 	public class Texture : Object
 	{
@@ -37,21 +37,14 @@ namespace UnityEngine
 		/// </summary>
 		public static RenderTexture active;
 
-		public int depth;
-
 		public RenderTexture (int width, int height, int depth) : base (width, height)
 		{
-			this.depth = depth;
 		}
 	}
 
 	public class Texture2D : Texture
 	{
 		readonly TextureFormat format;
-
-		public Texture2D (int width, int height) : this (width, height, TextureFormat.ARGB32, true)
-		{
-		}
 
 		public Texture2D (int width, int height, TextureFormat format, bool mipmap) : this (width, height, format, mipmap, false)
 		{
@@ -65,13 +58,8 @@ namespace UnityEngine
 		// Coordinates outside the texture repeat or clamp by wrapMode, as GetPixel does in Unity.
 		int Index (int x, int y)
 		{
-			if (wrapMode == TextureWrapMode.Repeat) {
-				x = ((x % width) + width) % width;
-				y = ((y % height) + height) % height;
-			} else {
-				x = Math.Max (0, Math.Min (width - 1, x));
-				y = Math.Max (0, Math.Min (height - 1, y));
-			}
+			x = ((x % width) + width) % width;
+			y = ((y % height) + height) % height;
 			return y * width + x;
 		}
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
+	public enum Space { Self }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -63,10 +63,7 @@ namespace UnityEngine
 
 		public void Rotate (Vector3 eulerAngles, Space relativeTo)
 		{
-			if (relativeTo == Space.Self)
-				localRotation = localRotation * Quaternion.Euler (eulerAngles);
-			else
-				rotation = Quaternion.Euler (eulerAngles) * rotation;
+			localRotation = localRotation * Quaternion.Euler (eulerAngles);
 		}
 
 		public void RotateAround (Vector3 point, Vector3 axis, float angle)

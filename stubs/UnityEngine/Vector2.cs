@@ -25,7 +25,6 @@ namespace UnityEngine
 			return (a - b).magnitude;
 		}
 
-		public static Vector2 operator + (Vector2 a, Vector2 b) { return new Vector2 (a.x + b.x, a.y + b.y); }
 		public static Vector2 operator - (Vector2 a, Vector2 b) { return new Vector2 (a.x - b.x, a.y - b.y); }
 
 		// Unity's equality: nearly equal vectors compare equal.

@@ -15,26 +15,5 @@ namespace UnityEngine
 			this.z = z;
 			this.w = w;
 		}
-
-		public static bool operator == (Vector4 a, Vector4 b)
-		{
-			float dx = a.x - b.x, dy = a.y - b.y, dz = a.z - b.z, dw = a.w - b.w;
-			return dx * dx + dy * dy + dz * dz + dw * dw < 9.99999944E-11f;
-		}
-
-		public static bool operator != (Vector4 a, Vector4 b) { return !(a == b); }
-
-		public override bool Equals (object other)
-		{
-			if (!(other is Vector4))
-				return false;
-			Vector4 v = (Vector4)other;
-			return x.Equals (v.x) && y.Equals (v.y) && z.Equals (v.z) && w.Equals (v.w);
-		}
-
-		public override int GetHashCode ()
-		{
-			return x.GetHashCode () ^ (y.GetHashCode () << 2) ^ (z.GetHashCode () >> 2) ^ (w.GetHashCode () >> 1);
-		}
 	}
 }
