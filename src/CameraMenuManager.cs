@@ -29,21 +29,23 @@ public class CameraMenuManager : MonoBehaviour
 	{
 		buttonScaleTween.from = Vector3.one;
 		buttonScaleTween.to = Vector3.zero;
+		if (!animation) buttonScaleTween.from = buttonScaleTween.to;
 		buttonScaleTween.ResetToBeginning ();
 		
 		menuPosTween.from = Button.transform.localPosition;
 		menuPosTween.to = menuOpenPosition;
+		if (!animation) menuPosTween.from = menuPosTween.to;
 		menuPosTween.ResetToBeginning ();
 		
 		menuScaleTween.from = Vector3.zero;
 		menuScaleTween.to = Vector3.one;
+		if (!animation) menuScaleTween.from = menuScaleTween.to;
 		menuScaleTween.ResetToBeginning ();
 		
 		if (animation) {
 			buttonScaleTween.PlayForward ();
 			menuPosTween.PlayForward ();
 			menuScaleTween.PlayForward ();
-		} else {
 		}
 	}
 

@@ -99,14 +99,17 @@ public class PopupWindow : MonoBehaviour {
 		//position tween
 		windowPosTween.from = Button.transform.localPosition;
 		windowPosTween.to = menuOpenPosition;
+		if (!animation) windowPosTween.from = windowPosTween.to;
 		windowPosTween.ResetToBeginning();
 
 		windowWidthTween.from = 0;
 		windowWidthTween.to = normalWidth;
+		if (!animation) windowWidthTween.from = windowWidthTween.to;
 		windowWidthTween.ResetToBeginning();
 
 		windowHeightTween.from = 0;
 		windowHeightTween.to = normalHeight;
+		if (!animation) windowHeightTween.from = windowHeightTween.to;
 		windowHeightTween.ResetToBeginning();
 		if (animation)
 		{
@@ -117,8 +120,7 @@ public class PopupWindow : MonoBehaviour {
 		}
 		else
 		{
-			// Without animation the tweens are only reset and never played; the window is just set
-			// active.
+			// Without animation each from equals its to, so the reset has snapped to the open state.
 			AfterTween();
 		}
 	}

@@ -107,19 +107,20 @@ public class SilverLiningControl : MonoBehaviour {
 	public void OpenMenu(bool animation = true) {
 		buttonScaleTween.from = Vector3.one;
 		buttonScaleTween.to = Vector3.zero;
+		if (!animation) buttonScaleTween.from = buttonScaleTween.to;
 		buttonScaleTween.ResetToBeginning();
 		menuPosTween.from = timeControlButton.transform.localPosition;
 		menuPosTween.to = menuOpenPosition;
+		if (!animation) menuPosTween.from = menuPosTween.to;
 		menuPosTween.ResetToBeginning();
 		menuScaleTween.from = Vector3.zero;
 		menuScaleTween.to = Vector3.one;
+		if (!animation) menuScaleTween.from = menuScaleTween.to;
 		menuScaleTween.ResetToBeginning();
 		if (animation) {
 			buttonScaleTween.PlayForward();
 			menuPosTween.PlayForward();
 			menuScaleTween.PlayForward();
-		} else {
-
 		}
 		// Sliders come back only after the scale tween's duration, even when opening without
 		// animation.

@@ -40,12 +40,12 @@ public class WalkCam {
 		{
 			mouseStart = InputTracker.pos;
 		} 
-		// Any frame that is not a plain hold drops the drag origin, so the next hold starts from a
-		// new press point.
+		// A frame that is neither a press nor a hold drops the drag origin, so the next hold starts
+		// from a new press point.
 		if (InputTracker.state == InputTracker.State.Hold && !looking && !lerpingBack && !CameraManager.mouseInGUI)
 		{
 			SetCamPosition();
-		} else {
+		} else if (InputTracker.state != InputTracker.State.Start && InputTracker.state != InputTracker.State.Hold) {
 			mouseStart = null;
 		}
 

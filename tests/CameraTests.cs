@@ -109,12 +109,18 @@ public class CameraTests : SceneTest
 		// From the Orbit pose, looking down: the pointer held above the press point walks forward
 		// at the height from Init.
 		scene.simpleCamera.SetFunc (SimpleCamera.Func.Walk);
+		Vector3 p = cam.position;
+		// A press, then a hold 100 px (0.85 cm) above it: the hold frame walks from the press point,
+		// 0.85 / 60 along the view, 0.0126 of it level.
+		Drag (0, P (500, 300), P (500, 400));
+		Assert.Equal (0.0126f, Vector3.Distance (p, cam.position), 4);
+		Player.RunFrame ();
 		Drag (0, Rep (P (512, 100), P (512, 650), 60));
 		Assert.Equal (10, cam.position.y, 3);
 		Assert.InRange (cam.position.z, -17, -14);
 
 		// Held to the right: turns right, same place.
-		Vector3 p = cam.position;
+		p = cam.position;
 		Player.RunFrame ();
 		Drag (0, Rep (P (400, 359), P (700, 359), 60));
 		Assert.InRange (cam.eulerAngles.y, 5, 15);
@@ -227,11 +233,17 @@ public class CameraTests : SceneTest
 		m.Enable ();
 		Assert.True (m.Menu.activeSelf && m.Button.activeSelf);
 
+		// Opened without animation: open at once.
+		m.OpenMenu (false);
+		Near (Vector3.zero, menu.localPosition);
+		Near (Vector3.one, menu.localScale);
+		Near (Vector3.zero, btn.localScale);
+
 		m.RegenTable ();
 		Assert.Equal (100, m.Background.height);
 		Player.RunFrame ();
 		Assert.Equal (3 * 40 + 50, m.Background.height);
-		Near (Vector3.zero, menu.localScale);
+		Near (Vector3.one, menu.localScale);
 	}
 
 	[Fact]

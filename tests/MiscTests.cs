@@ -175,9 +175,19 @@ public class MiscTests : SceneTest
 		mf.mesh.vertices = new[] { Vector3.zero, Vector3.right, Vector3.up, Vector3.zero, Vector3.up, Vector3.forward };
 		mf.mesh.triangles = new[] { 0, 1, 2, 3, 4, 5 };
 		Meshes.ConvertUvsToWorld (mf);
-		Vector2[] uv = mf.mesh.uv, want = { new Vector2 (0, 0), new Vector2 (2, 0), new Vector2 (0, 3), new Vector2 (0, 0), new Vector2 (0, 3), new Vector2 (4, 0) };
+		Vector2[] uv = mf.mesh.uv, want = { new Vector2 (0, 0), new Vector2 (2, 0), new Vector2 (0, 3), new Vector2 (0, 0), new Vector2 (0, 3), new Vector2 (-4, 0) };
 		for (int i = 0; i < 6; i++)
 			Near (uv [i], want [i]);
+
+		// A quad turned 45 degrees about y keeps its edges: 2.83 across, 2 up.
+		mf.transform.localScale = Vector3.one * 2;
+		mf.mesh = new Mesh ();
+		mf.mesh.vertices = new[] { Vector3.zero, new Vector3 (1, 0, 1), Vector3.up, Vector3.one };
+		mf.mesh.triangles = new[] { 0, 2, 1, 2, 3, 1 };
+		Meshes.ConvertUvsToWorld (mf);
+		uv = mf.mesh.uv;
+		Assert.Equal (2.83f, (uv [1] - uv [0]).magnitude, 2);
+		Assert.Equal (2f, (uv [2] - uv [0]).magnitude, 2);
 	}
 
 	[Fact]

@@ -154,29 +154,30 @@ public class UITests : SceneTest
 		var time = Get<UISlider> (c, "timeSlider");
 		Assert.Equal ("zondag 21 juni 2015 12:00:00", Get<UILabel> (c, "dateLabel").text);
 		Assert.Equal (0.5f, time.value, 4);
-		c.ChangeDateSlider (0.25f);
-		c.ChangeTimeSlider (0.75f + 61f / 86400);
-		Assert.Equal (new[] { 4, 2, 18, 1 }, new[] { sl.month, sl.day, sl.hour, sl.minutes });
-		Assert.Equal (1.0, sl.seconds, 3);
+		date.value = 0.2f;
+		time.value = 0.6f;
+		Assert.Equal (new[] { 2015, 3, 15, 14, 24 }, new[] { sl.year, sl.month, sl.day, sl.hour, sl.minutes });
 		Player.RunFrame ();
-		Assert.Equal ("donderdag 2 april 2015 18:01:01", Get<UILabel> (c, "dateLabel").text);
-		Assert.Equal (91f / 365, date.value, 4);
+		Assert.Equal ("zondag 15 maart 2015 14:24:00", Get<UILabel> (c, "dateLabel").text);
 
-		// Advance at the rate slider's rate (slider 1: a day in 20 s), wind stilled, then restored.
-		c.ChangeTimeAdvancementToggle (true);
+		// Advance at the rate slider's rate (0.5: a day in 40 s), wind stilled, then restored.
+		var toggle = Get<UIToggle> (c, "timeAdvancementToggle");
+		toggle.value = true;
 		Assert.Equal (Vector3.zero, sl.windVelocity);
-		Assert.Equal (4320f, sl.continuousTimeAdvanceRate, 2);
+		Get<UISlider> (c, "timeAdvancementRateSlider").value = 0.5f;
+		Assert.Equal (2160f, sl.continuousTimeAdvanceRate, 2);
 		Player.RunFrame ();
-		Assert.Equal (new[] { 18, 2 }, new[] { sl.hour, sl.minutes });
-		Assert.Equal (13.0, sl.seconds, 2);
-		c.ChangeTimeAdvancementToggle (false);
+		Assert.Equal (new[] { 14, 24 }, new[] { sl.hour, sl.minutes });
+		Assert.Equal (36.0, sl.seconds, 2);
+		toggle.value = false;
 		Assert.False (sl.continuousTimeAdvance);
 		Assert.Equal (new Vector3 (3, 0, 1), sl.windVelocity);
 
-		// The menu: sliders on only after the open tween's duration (0.5 s), off on closing.
-		GameObject menu = Get<GameObject> (c, "timeControlContainer");
+		// The button opens the menu: sliders on only after the open tween's duration (0.5 s), off
+		// on closing.
+		GameObject menu = Get<GameObject> (c, "timeControlContainer"), button = Get<GameObject> (c, "timeControlButton");
 		Assert.False (date.enabled);
-		c.OpenMenu ();
+		button.SendMessage ("OnClick");
 		Player.RunFrames (25);
 		Assert.False (date.enabled);
 		Player.RunFrames (10);
@@ -189,9 +190,15 @@ public class UITests : SceneTest
 		Player.RunFrames (65);
 		Assert.Equal (Vector3.zero, menu.transform.localScale);
 		c.Disable ();
-		Assert.False (menu.activeSelf || Get<GameObject> (c, "timeControlButton").activeSelf);
+		Assert.False (menu.activeSelf || button.activeSelf);
 		c.Enable ();
-		Assert.True (menu.activeSelf && Get<GameObject> (c, "timeControlButton").activeSelf);
+		Assert.True (menu.activeSelf && button.activeSelf);
+
+		// Opened without animation: open at once.
+		c.OpenMenu (false);
+		Assert.Equal (Vector3.one, menu.transform.localScale);
+		Assert.Equal (new Vector3 (62, 234), menu.transform.localPosition);
+		Assert.Equal (Vector3.zero, button.transform.localScale);
 		Assert.DoesNotContain ("Exception", log.ToString ());
 	}
 
@@ -228,6 +235,12 @@ public class UITests : SceneTest
 		Drag (0, new Vector3 (5, 5), new Vector3 (5, 5));
 		Player.RunFrames (70);
 		Assert.False (w.activeSelf);
+
+		// Opened without animation: at full size in its place once the three frames have passed.
+		scene.popup.StartCoroutine (scene.popup.OpenWindow (false));
+		Player.RunFrames (3);
+		Assert.Equal (new Vector3 (-200, 150), w.transform.localPosition);
+		Assert.Equal (new[] { 400, 300 }, new[] { ww.width, ww.height });
 		Assert.DoesNotContain ("Exception", log.ToString ());
 	}
 

@@ -28,8 +28,8 @@ namespace Lanneza
 			{
 				matrix.SetTRS(
 					Vector3.zero,
-					Quaternion.LookRotation(Vector3.Cross(mf.mesh.vertices[triangles[i + 0]] - mf.mesh.vertices[triangles[i + 2]],
-                                                          mf.mesh.vertices[triangles[i + 1]] - mf.mesh.vertices[triangles[i + 2]]).normalized),
+					Quaternion.Inverse(Quaternion.LookRotation(Vector3.Cross(mf.mesh.vertices[triangles[i + 0]] - mf.mesh.vertices[triangles[i + 2]],
+                                                          mf.mesh.vertices[triangles[i + 1]] - mf.mesh.vertices[triangles[i + 2]]).normalized)),
 					mf.transform.lossyScale
 				);
 

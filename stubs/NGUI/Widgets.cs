@@ -141,6 +141,11 @@ public class UIInput : MonoBehaviour
 
 public class UISlider : MonoBehaviour
 {
+	/// <summary>
+	/// Run when the value changes.
+	/// </summary>
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
 	[SerializeField] float mValue = 1f;
 
 	/// <summary>
@@ -149,12 +154,35 @@ public class UISlider : MonoBehaviour
 	public float value
 	{
 		get { return mValue; }
-		set { mValue = Mathf.Clamp01(value); }
+		set
+		{
+			float val = Mathf.Clamp01(value);
+			if (mValue == val) return;
+			mValue = val;
+			EventDelegate.Execute(onChange);
+		}
 	}
 }
 
 public class UIToggle : MonoBehaviour
 {
+	/// <summary>
+	/// Run when the value changes.
+	/// </summary>
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	[SerializeField] bool mValue;
+
+	public bool value
+	{
+		get { return mValue; }
+		set
+		{
+			if (mValue == value) return;
+			mValue = value;
+			EventDelegate.Execute(onChange);
+		}
+	}
 }
 
 /// <summary>
