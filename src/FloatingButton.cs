@@ -10,11 +10,14 @@ public class FloatingButton : MonoBehaviour {
 	}
 	public Location location;
 	/// <summary>
-	/// Subscribes to the static event but never unsubscribes, so a destroyed button stays
-	/// referenced by the event.
+	/// Subscribes to the static event; OnDestroy unsubscribes, so a destroyed button is released.
 	/// </summary>
 	void Awake () {
 		GUIScaling.ScreenChanged += GUIScaling_ScreenChanged;
+	}
+
+	void OnDestroy () {
+		GUIScaling.ScreenChanged -= GUIScaling_ScreenChanged;
 	}
 
 	void GUIScaling_ScreenChanged()

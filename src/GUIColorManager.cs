@@ -291,7 +291,8 @@ public class GUIColorManager : MonoBehaviour
 		RulerImageTexture.Apply ();
 			
 		Ruler.mainTexture = RulerImageTexture;
-		Test.mainTexture = RulerImageTexture;
+		if (Test)
+			Test.mainTexture = RulerImageTexture;
 	}
 
 	/// <summary>

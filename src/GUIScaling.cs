@@ -109,6 +109,11 @@ public class GUIScaling : MonoBehaviour
 		
 	}
 
+	void OnDestroy()
+	{
+		Lanneza.ScreenTracker.ScreenChanged -= ScreenTracker_ScreenChanged;
+	}
+
 	private void ScreenTracker_ScreenChanged(float width, float height)
 	{
 		StartCoroutine(ScreenCh(width, height));

@@ -1,6 +1,7 @@
 using System.Xml;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using UnityEngine;
 /// <summary>
 /// Palette loaded once from the "MaterialColors" text resource; every colour and shade name in it
@@ -40,11 +41,10 @@ public class MaterialColors
 				if(subcolorName.Contains("1000")||subcolorName.Contains("1001"))
 					continue;
 				SubColors subColorEnumValue = (SubColors)Enum.Parse(typeof(SubColors), subcolorName);
-				// Single.Parse uses the current culture, so a comma-decimal locale can misread
-				// these values.
-				float r = Single.Parse(subColor.GetAttribute("r"));
-				float g = Single.Parse(subColor.GetAttribute("g"));
-				float b = Single.Parse(subColor.GetAttribute("b"));
+				// The file writes dot decimals whatever the user's culture.
+				float r = Single.Parse(subColor.GetAttribute("r"), CultureInfo.InvariantCulture);
+				float g = Single.Parse(subColor.GetAttribute("g"), CultureInfo.InvariantCulture);
+				float b = Single.Parse(subColor.GetAttribute("b"), CultureInfo.InvariantCulture);
 				Color actualColor = new Color(r, g, b);
 				color.Add(subColorEnumValue, actualColor);
 

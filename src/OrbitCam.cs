@@ -44,8 +44,11 @@ public class OrbitCam {
 
 	public void ResetTarget () {
 		if (controller.Lookat != null) {
-			if (targetBasePosition != null)
+			if (targetBasePosition != null) {
 				controller.Lookat.position = (Vector3)targetBasePosition;
+				// The pan target goes back too, or the next SetPosition would move Lookat again.
+				desiredTargetPosition = (Vector3)targetBasePosition;
+			}
 		}
 	}
 

@@ -29,8 +29,8 @@ public class SilverLiningControl : MonoBehaviour {
 		var yearStart = sl.year;
 		// The slider's 0..1 range covers 0..365 days from 1 January of the current year. For
 		// example, 0.25 gives 91 days, which is 2 April in a non-leap year. Only month and day are
-		// copied back; the year stays as it was.
-		var days = Mathf.RoundToInt(365f * value);
+		// copied back, so the days stop at 31 December of the year.
+		var days = Mathf.Min(Mathf.RoundToInt(365f * value), new DateTime(yearStart, 12, 31).DayOfYear - 1);
 		var newDate = new DateTime(yearStart, 1, 1).AddDays(days);
 		sl.month = newDate.Month;
 		sl.day = newDate.Day;
@@ -136,7 +136,8 @@ public class SilverLiningControl : MonoBehaviour {
 
 	public void CloseMenu(bool animation = true) {
 		// Disabled before the close tweens start, so sliders cannot be dragged while the menu
-		// shrinks.
+		// shrinks; a pending EnableSliders from an open is stopped.
+		StopAllCoroutines();
 		foreach (var slider in SliderTemps) {
 			slider.enabled = false;
 		}

@@ -164,7 +164,7 @@ public class SimpleCamera : MonoBehaviour {
 		var startRot = transform.rotation;
 		print(string.Format("Animate from {0} to {1} in {2}s", transform.position, pos, time));
 		while (currentTime <= time) {
-			var percentage = currentTime / time;
+			var percentage = time > 0 ? currentTime / time : 1f;
 
 			var newPos = Vector3.Lerp(startPos, pos, percentage);
 			var newRot = Quaternion.Lerp(startRot, Quaternion.Euler(rot), percentage);
@@ -196,7 +196,7 @@ public class SimpleCamera : MonoBehaviour {
 		float currentTime = 0f;
 		float startFov = camera.fieldOfView;
 		while (currentTime <= time) {
-			var percentage = currentTime / time;
+			var percentage = time > 0 ? currentTime / time : 1f;
 
 			var newZoom = Mathf.Lerp(startFov, to, percentage);
 

@@ -5,8 +5,7 @@ public class SimpleNGUIIDontControlCamera : MonoBehaviour, IDontControlCamera {
 	UIWidget widget;
 	Camera c;
 	/// <summary>
-	/// Disables this component when no widget is found; Hovering still reaches GetRect and then
-	/// fails on the null widget.
+	/// Disables this component when no widget is found; Hovering is then false.
 	/// </summary>
 	private void GetWidget()
 	{
@@ -27,6 +26,7 @@ public class SimpleNGUIIDontControlCamera : MonoBehaviour, IDontControlCamera {
 			if (widget == null)
 			{
 				GetWidget();
+				if (widget == null) return false;
 			}
 			var rect = GetRect();
 			bool hovered = rect.Contains(Lanneza.InputTracker.pos);
@@ -42,10 +42,11 @@ public class SimpleNGUIIDontControlCamera : MonoBehaviour, IDontControlCamera {
 			c = UICamera.mainCamera;
 		}
 		
-		// Only the bottom-left corner is projected; width and height stay in widget units, so the
-		// rect matches the screen only at a pixel-size adjustment of 1.
+		// The bottom-left and top-right corners are projected, so the rect is in screen pixels
+		// whatever the UI root's scale.
 		var min = c.WorldToScreenPoint(corners[0]);
-		return new Rect(min.x, min.y, widget.width, widget.height);
+		var max = c.WorldToScreenPoint(corners[2]);
+		return new Rect(min.x, min.y, max.x - min.x, max.y - min.y);
 	}
 	string IDontControlCamera.name
 	{

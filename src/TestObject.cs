@@ -41,12 +41,14 @@ public class TestObject {
 	}
 
 	/// <summary>
-	/// Throws when listTest is null, as with an object built by the parameterless constructor whose
+	/// Empty when listTest is null, as with an object built by the parameterless constructor whose
 	/// XML had no listTest.
 	/// </summary>
 	string ListToString()
 	{
 		string res = string.Empty;
+		if (listTest == null)
+			return res;
 		foreach (string s in listTest) {
 			res += ("[" + s + "]");
 		}

@@ -69,6 +69,10 @@ public class CameraTests : SceneTest
 		Assert.Equal (0, look.position.y, 4);
 		Assert.Equal (612, scene.mainCamera.WorldToScreenPoint (Vector3.zero).x, 0);
 		Near (look.position + new Vector3 (0, 10, -20), cam.position, 0.01f);
+		// Leaving the pan puts Lookat back, and the next frames keep it there.
+		scene.simpleCamera.SetFunc (SimpleCamera.Func.Orbit, false);
+		Player.RunFrame ();
+		Near (Vector3.zero, look.position);
 
 		Turn (C, P (612, 359));
 		Assert.Equal (20, cam.eulerAngles.y, 1);
@@ -89,6 +93,25 @@ public class CameraTests : SceneTest
 		Assert.True (CameraManager.mouseInGUI);
 		Assert.Equal (20, cam.eulerAngles.y, 1);
 		Assert.Equal (26.57f, cam.eulerAngles.x, 1);
+		Assert.DoesNotContain ("Exception", log.ToString ());
+	}
+
+	[Fact]
+	public void GuiHoverInScreenPixels ()
+	{
+		// A hover element without a widget never counts; at two UI units a pixel, the open menu's
+		// 200x100 background covers 100x50 pixels around the centre.
+		scene = Scene.Build ();
+		new GameObject ("NoWidget").AddComponent<SimpleNGUIIDontControlCamera> ().transform.parent = scene.uiRoot.transform;
+		scene.uiRoot.GetComponent<UIRoot> ().pixelSizeAdjustment = 2;
+		Player.RunFrame ();
+		scene.cameraMenu.OpenMenu (false);
+		Input.mousePosition = P (592, 384);
+		Player.RunFrames (2);
+		Assert.False (CameraManager.mouseInGUI);
+		Input.mousePosition = P (552, 400);
+		Player.RunFrames (2);
+		Assert.True (CameraManager.mouseInGUI);
 		Assert.DoesNotContain ("Exception", log.ToString ());
 	}
 
@@ -304,6 +327,17 @@ public class CameraTests : SceneTest
 		Player.RunFrame ();
 		Assert.Equal (S.End, InputTracker.state);
 		Assert.Equal (new[] { 2, 3 }, new[] { k.click, k.up });
+		Input.SetTouches ();
+		Player.RunFrame ();
+		Assert.Equal (S.None, InputTracker.state);
+
+		// A second finger ends the press: what got Down gets Up, and lifting both ends in None.
+		Input.SetTouches (new Touch { position = b, phase = TouchPhase.Began });
+		Player.RunFrame ();
+		Input.SetTouches (new Touch { position = b, phase = TouchPhase.Stationary }, new Touch { position = b + d, phase = TouchPhase.Began });
+		Player.RunFrame ();
+		Assert.Equal (S.End, InputTracker.state);
+		Assert.Equal (new[] { 4, 4 }, new[] { k.down, k.up });
 		Input.SetTouches ();
 		Player.RunFrame ();
 		Assert.Equal (S.None, InputTracker.state);

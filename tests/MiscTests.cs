@@ -96,6 +96,10 @@ public class MiscTests : SceneTest
 		Near (t.position, target.position);
 		Near (t.rotation, target.rotation);
 		Assert.False (Animate.IsAnimating (t) || Animate.animating);
+		// A zero duration lands on the target at the first step.
+		m.StartCoroutine (Animate.ToPosRot (t, new Vector3 (0, 0, 3), Vector3.zero, 0));
+		Player.RunFrame ();
+		Near (t.position, new Vector3 (0, 0, 3));
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 // Jobs 12-17: theming, layout scaling, sky time, popup window, click ripple, viewport camera.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -79,13 +80,24 @@ public class UITests : SceneTest
 		Player.RunFrame ();
 		Assert.Same (before, cm.Theme);
 		Same (main, Bg ("Left").color);
-		// The Dark theme type: white backgrounds and the grid's background turn 26/255 grey.
+		// The Dark theme type: white backgrounds and the grid's background turn 26/255 grey. The
+		// debug Test material may be left unassigned.
 		cm.Theme.themeType = MaterialTheme.ThemeType.Dark;
+		cm.Test = null;
 		cm.ReloadTheme ();
 		Color dark = new Color (26f / 255, 26f / 255, 26f / 255);
 		Same (dark, scene.popupWindow.GetComponent<UISprite> ().color);
 		Same (dark, ((Texture2D)scene.grid.renderer.sharedMaterial.mainTexture).GetPixel (100, 100));
 		Assert.DoesNotContain ("Exception", log.ToString ());
+
+		// The palette reads the same under a comma-decimal culture.
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo ("nl-NL");
+		try {
+			Same (main, C (MC.MainColors.Indigo, MC.SubColors._500));
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	void Layout (int w, int h, int left, int sh, Vector3 shPos, Vector3 btnL, Vector3 btnC)
@@ -120,6 +132,17 @@ public class UITests : SceneTest
 		scene.scaling.LoadDesktopPreset ();
 		Assert.True (Bg ("Left").gameObject.activeSelf);
 		Assert.Equal (102, Bg ("Left").width);
+
+		// Destroyed, a floating button and then the scaling leave the screen events.
+		var buttons = Get<List<FloatingButton>> (scene.scaling, "FloatingButtons");
+		Object.Destroy (buttons [0].gameObject);
+		buttons.RemoveAt (0);
+		Screen.width = 1024;
+		Player.RunFrames (2);
+		Assert.Equal (new Vector3 (0, -251), buttons [0].transform.localPosition);
+		Object.Destroy (scene.scaling.gameObject);
+		Player.RunFrame ();
+		Assert.Null (typeof(Lanneza.ScreenTracker).GetField ("ScreenChanged", BindingFlags.Static | BindingFlags.NonPublic).GetValue (null));
 		Assert.DoesNotContain ("Exception", log.ToString ());
 	}
 

@@ -74,8 +74,8 @@ namespace Lanneza
 			animating = true;
 			animatingObjects.Add (obj, false);
 			
-			// Do nothing if the position is (almost) the same.
-			if (distance < 1) { 
+			// Do nothing if the position and the rotation to reach are (almost) the same.
+			if (distance < 1 && (lookAtTarget != null ? lookatRotationDifference : rotationDifference) < 1) { 
 				Debug.Log ("Don't animate, close enough");
 				animatingObjects [obj] = true;
 			}
@@ -91,9 +91,8 @@ namespace Lanneza
 					break;
 				}
 				
-				// A zero duration divides by zero here; the result is Infinity or NaN instead of
-				// ending cleanly.
-				float normalizedTime = Mathf.Clamp (currentAniTime / duration, 0f, 1f);
+				// A zero duration goes straight to the end.
+				float normalizedTime = duration > 0 ? Mathf.Clamp (currentAniTime / duration, 0f, 1f) : 1f;
 				float easedPercentage = SineEaseInOutPercentage(normalizedTime);
 
 				percentage = easedPercentage;

@@ -201,6 +201,9 @@ namespace Lanneza
 					startDistance = newScrollDelta;
 					prevScroll = 0f;
 					downStart = pos;
+					// A one-finger press ends when the second finger comes, so what got Down gets Up.
+					if (state == State.Start || state == State.Hold)
+						state = State.End;
 				}
 				else if (scrollComp < minScrollDistance && downStart != Vector3.zero && startDelta > minScrollDistance)
 				{

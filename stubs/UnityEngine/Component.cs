@@ -47,6 +47,11 @@ namespace UnityEngine
 			return Player.StartCoroutine (this, routine);
 		}
 
+		public void StopAllCoroutines ()
+		{
+			Player.StopCoroutines (this);
+		}
+
 		public static void print (object message)
 		{
 			Debug.Log (message);

@@ -62,7 +62,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Scripts ())
 				Call (mb, "Update");
 			foreach (Coroutine c in coroutines.ToArray ())
-				if (c.lastFrame < frameCount && Ready (c))
+				if (c.lastFrame < frameCount && coroutines.Contains (c) && Ready (c))
 					Step (c);
 			foreach (MonoBehaviour mb in Scripts ())
 				Call (mb, "LateUpdate");
@@ -186,6 +186,11 @@ namespace UnityEngine
 			coroutines.Add (c);
 			Step (c);
 			return c;
+		}
+
+		internal static void StopCoroutines (MonoBehaviour owner)
+		{
+			coroutines.RemoveAll (c => c.owner == owner);
 		}
 
 		static bool Ready (Coroutine c)
