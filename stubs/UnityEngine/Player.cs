@@ -251,7 +251,7 @@ namespace UnityEngine
 			if (mb != null && mb.awoken)
 				Call (mb, "OnDestroy");
 			toAwake.Remove (mb);
-			coroutines.RemoveAll (c => c.owner == mb);
+			StopCoroutines (mb);
 			comp.gameObject.components.Remove (comp);
 			comp.destroyed = true;
 		}
