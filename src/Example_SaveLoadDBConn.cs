@@ -46,7 +46,7 @@ public class Example_SaveLoadDBConn : MonoBehaviour {
 		Debug.Log ("ResetPWD: \n\n" + response.OuterXml);
 	}
 
-	void SaveTest(string error)
+	void SaveError(string error)
 	{
 		Debug.LogError ("Got error during save \n" + error);
 	}

@@ -186,11 +186,11 @@ public class GUIColorManager : MonoBehaviour
 		
 		// For example, 256 * 0.05 = 12.8, which rounds to 13-pixel lines along x = 0 and y = 0.
 		int GridLineThickness = Mathf.RoundToInt (GridTextureSize * GridLineThicknessPercentage);
-		int smallLineThickness = 0;
+		int midlinePosition = 0;
 		if (doubleGrid) {
 			// The midline starts at 128 and, at 0.75 of the thickness, covers about pixels
 			// 128..137.
-			smallLineThickness = Mathf.RoundToInt ((GridTextureSize) / 2);
+			midlinePosition = Mathf.RoundToInt ((GridTextureSize) / 2);
 		}
 
 		for (int y = 0; y < GridTextureSize; y++) {
@@ -204,13 +204,13 @@ public class GUIColorManager : MonoBehaviour
 					ContainsLine = y < GridLineThickness || x < GridLineThickness;
 					
 					if (doubleGrid) {
-						var previousImpactCy = ContainsLine;
-						ContainsLine = ContainsLine || (y >= smallLineThickness && y < smallLineThickness + GridLineThickness * 0.75f);
-						ContainsLine = ContainsLine || (x >= smallLineThickness && x < smallLineThickness + GridLineThickness * 0.75f);
+						var wasEdgeLine = ContainsLine;
+						ContainsLine = ContainsLine || (y >= midlinePosition && y < midlinePosition + GridLineThickness * 0.75f);
+						ContainsLine = ContainsLine || (x >= midlinePosition && x < midlinePosition + GridLineThickness * 0.75f);
 
 						// A pixel counts as a double line only if the midline alone added it.
 						// Where a midline crosses an edge line, the pixel keeps lineColor.
-						if (previousImpactCy != ContainsLine) {
+						if (wasEdgeLine != ContainsLine) {
 							IsDoubleLine = true;
 						}
 					}

@@ -199,19 +199,19 @@ public class GUIScaling : MonoBehaviour
 		int topMarge = (screenHeight - CurrentScalingPreset.TopMarge * 2);
 
 
-		foreach (var inter in FloatingButtons)
+		foreach (var button in FloatingButtons)
 		{
 			int x = 0;
-			int size = inter.size / 2;
+			int size = button.size / 2;
 			int y = topMarge;
 
 			// With no bottom margin, a centre button sits half its size above the
 			// FloatingButtonBottomMarge offset; otherwise it sits at BottomMarge.
 			int floatingButtonMarge = CurrentScalingPreset.BottomMarge == 0 ? CurrentScalingPreset.FloatingButtonBottomMarge + size : CurrentScalingPreset.BottomMarge;
-			switch (inter.location)
+			switch (button.location)
 			{
 				case FloatingButton.Location.Left:
-					x =  - screenWidth + + marge;
+					x = -screenWidth + marge;
 					break;
 				case FloatingButton.Location.Right:
 					x = screenWidth - marge;
@@ -223,13 +223,13 @@ public class GUIScaling : MonoBehaviour
 
 			// With no side margins, side buttons drop to the bottom corners, inset by the same
 			// margin as a centre button.
-			if (CurrentScalingPreset.SideMarge == 0 && inter.location != FloatingButton.Location.Center)
+			if (CurrentScalingPreset.SideMarge == 0 && button.location != FloatingButton.Location.Center)
 			{
 				y = -screenHeight + floatingButtonMarge;
-				x = inter.location == FloatingButton.Location.Left ? - screenWidth :screenWidth;
-				x += inter.location == FloatingButton.Location.Left ? floatingButtonMarge : -floatingButtonMarge;
+				x = button.location == FloatingButton.Location.Left ? - screenWidth :screenWidth;
+				x += button.location == FloatingButton.Location.Left ? floatingButtonMarge : -floatingButtonMarge;
 			}
-			inter.transform.localPosition = new Vector3(x, y);
+			button.transform.localPosition = new Vector3(x, y);
 		}
 
 	}
@@ -239,16 +239,16 @@ public class GUIScaling : MonoBehaviour
 		// The shadow sprite must be one of the background children, or First throws.
 		var shadow = backgroundSprites.Where(x => x.name == "Shadow").First();
 		var corners = shadow.localCorners;
-		var uul = corners[0];
-		var uur = corners[2];
-		uur = shadow.transform.TransformPoint(uur);
-		uul = shadow.transform.TransformPoint(uul);
-		uur = uicamera.WorldToScreenPoint(uur);
-		uul = uicamera.WorldToScreenPoint(uul);
+		var bottomLeft = corners[0];
+		var topRight = corners[2];
+		topRight = shadow.transform.TransformPoint(topRight);
+		bottomLeft = shadow.transform.TransformPoint(bottomLeft);
+		topRight = uicamera.WorldToScreenPoint(topRight);
+		bottomLeft = uicamera.WorldToScreenPoint(bottomLeft);
 
-		var cWidth = Mathf.Abs(uur.x - uul.x);
-		var cHeight = Mathf.Abs(uur.y - uul.y);
-		Rect cameraRect = new Rect(uul.x, uul.y, cWidth, cHeight);
+		var cWidth = Mathf.Abs(topRight.x - bottomLeft.x);
+		var cHeight = Mathf.Abs(topRight.y - bottomLeft.y);
+		Rect cameraRect = new Rect(bottomLeft.x, bottomLeft.y, cWidth, cHeight);
 		// The rect comes back inset by 10 pixels on each side.
 		cameraRect = TransformHelper.AddMargin(cameraRect, new Vector4(10, 10, 10, 10));
 		// The main camera renders only inside the area framed by the shadow.

@@ -69,8 +69,7 @@ public class SilverLiningControl : MonoBehaviour {
 		// rate of 4320.
 		var value = 1 - timeAdvancementRateSlider.value;
 		var secondsInDay = minSecondsPerDay + value * (maxSecondsPerDay - minSecondsPerDay);
-		var rate = secondsPerDay / secondsInDay;
-		return rate;
+		return secondsPerDay / secondsInDay;
 	}
 
 	private void LateUpdate() {
@@ -129,7 +128,7 @@ public class SilverLiningControl : MonoBehaviour {
 
 	private IEnumerator EnableSliders() {
 		yield return new WaitForSeconds(menuScaleTween.duration);
-		foreach (var slider in SliderTemps) {
+		foreach (var slider in Sliders) {
 			slider.enabled = true;
 		}
 	}
@@ -138,7 +137,7 @@ public class SilverLiningControl : MonoBehaviour {
 		// Disabled before the close tweens start, so sliders cannot be dragged while the menu
 		// shrinks; a pending EnableSliders from an open is stopped.
 		StopAllCoroutines();
-		foreach (var slider in SliderTemps) {
+		foreach (var slider in Sliders) {
 			slider.enabled = false;
 		}
 		buttonScaleTween.from = Vector3.zero;
@@ -184,14 +183,14 @@ public class SilverLiningControl : MonoBehaviour {
 	private TweenScale buttonScaleTween;
 	private TweenScale menuScaleTween;
 	private TweenPosition menuPosTween;
-	private List<UISlider> SliderTemps;
+	private List<UISlider> Sliders;
 	
 	private void Start() {
 		menuPosTween = timeControlContainer.GetComponent<TweenPosition>();
 		menuScaleTween = timeControlContainer.GetComponent<TweenScale>();
 		buttonScaleTween = timeControlButton.GetComponent<TweenScale>();
 		// Collected once. Sliders added later are not switched on or off by the menu.
-		SliderTemps = new List<UISlider>(timeControlContainer.GetComponentsInChildren<UISlider>());
+		Sliders = new List<UISlider>(timeControlContainer.GetComponentsInChildren<UISlider>());
 		CloseMenu(false);
 		Enable();
 	}

@@ -59,7 +59,6 @@ public class WalkCam {
 		}
 
 		if (lerpingBack) {
-			lerpingBack = true;
 			// The lerp fraction runs from 0 to 1 over backToOldRotTime (0.5 s), so the return
 			// takes about half a second whatever the frame rate.
 			Quaternion r = Quaternion.Lerp (controller.transform.rotation, oldRotation, curTime / backToOldRotTime);
@@ -83,11 +82,11 @@ public class WalkCam {
 		{
 			mouseStart = InputTracker.pos;
 		}
-		Vector2 left = (Vector2)mouseStart;
+		Vector2 origin = (Vector2)mouseStart;
 		// Offset from the drag origin, not per-frame delta: holding the pointer still away from
 		// the origin keeps turning and moving.
-		float x = ScreenTracker.PXtoCM ((left.x - InputTracker.pos.x)) * controller.walkSpeed.x * Time.deltaTime;
-		float z = ScreenTracker.PXtoCM ((left.y - InputTracker.pos.y)) * controller.walkSpeed.y * Time.deltaTime;
+		float x = ScreenTracker.PXtoCM (origin.x - InputTracker.pos.x) * controller.walkSpeed.x * Time.deltaTime;
+		float z = ScreenTracker.PXtoCM (origin.y - InputTracker.pos.y) * controller.walkSpeed.y * Time.deltaTime;
 
 		controller.transform.Rotate (new Vector3 (0, -x, 0), Space.Self);
 		Vector3 newpos = controller.transform.position + controller.transform.forward * -z;
@@ -104,8 +103,8 @@ public class WalkCam {
 	{
 		Debug.Log ("Looking");
 		// Look uses the per-frame delta, scaled by 50 horizontally and 100 vertically.
-		float x = ScreenTracker.PXtoCM ((InputTracker.posDelta.x)) * controller.walkSpeed.x * Time.deltaTime * 50;
-		float y = ScreenTracker.PXtoCM ((InputTracker.posDelta.y)) * controller.walkSpeed.y * Time.deltaTime * 100;
+		float x = ScreenTracker.PXtoCM (InputTracker.posDelta.x) * controller.walkSpeed.x * Time.deltaTime * 50;
+		float y = ScreenTracker.PXtoCM (InputTracker.posDelta.y) * controller.walkSpeed.y * Time.deltaTime * 100;
 		if (looking == false) {
 			oldRotation = controller.transform.rotation;
 			looking = true;

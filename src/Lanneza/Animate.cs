@@ -20,7 +20,7 @@ namespace Lanneza
 		public static Dictionary<Transform, bool> animatingObjects = new Dictionary<Transform, bool> ();
 		static bool debug = false;
 
-		static bool bla = false;
+		static bool alternateLineColor = false;
 
 		/// <summary>
 		/// To the position and rotation.
@@ -175,8 +175,8 @@ namespace Lanneza
 
             if (debug)
             {
-                bla = !bla;
-                Debug.DrawLine(old, newPosition, bla ? Color.red : Color.blue, 5);
+                alternateLineColor = !alternateLineColor;
+                Debug.DrawLine(old, newPosition, alternateLineColor ? Color.red : Color.blue, 5);
             }
             // Reshapes the eased value with a power of 10 so the turn toward the target comes
             // early. Example: 0.5 gives 1 - 0.5^10 ≈ 0.999.

@@ -84,13 +84,13 @@ namespace Lanneza
 			// The bounds' full height plus margin.
 			float targetHeight = b.extents.y * 2 + margin;
 			
-			Vector3 b_max_ = b.max;
+			Vector3 boundsMax = b.max;
 			Vector3 center = b.center;
-			b_max_.y = center.y;
+			boundsMax.y = center.y;
 
 			// Width is twice the horizontal distance from centre to the max corner, the diagonal
 			// of the x-z extents.
-			float width = Vector3.Distance(b_max_, center) * 2;
+			float width = Vector3.Distance(boundsMax, center) * 2;
 			// for landscape/square screens, we need to adjust our view a bit if bounds don't fit into screen.
 			if (targetHeight * aspect < width + margin*2) {
 				targetHeight = (margin*2 + width) / aspect;

@@ -15,7 +15,7 @@ namespace Lanneza {
 		public static string Encrypt(this string plainText)
 		{
 			byte[] Key = Encoding.ASCII.GetBytes(key);
-			byte[] IV;
+			byte[] encryptedBytes;
 			//We store the encrypted values in a byte[] and later convert it to a Base64 string;
 
 			RijndaelManaged rijndaelManaged = new RijndaelManaged();
@@ -40,13 +40,12 @@ namespace Lanneza {
 						streamWriter.Write(plainText);
 						//Write all our encrypted data to the SteamWriter which writes it to the stream inside a encrypted format;
 					}
-					IV = memoryStream.ToArray();
+					encryptedBytes = memoryStream.ToArray();
 					//Make a new byte[] that holds all our encrypted information
 				}
 			}
-			string returnString = Convert.ToBase64String (IV);
 			//This is returned. The inputString has been Encrypted and then transformed to a Base64 value;
-			return returnString;
+			return Convert.ToBase64String (encryptedBytes);
 		}
 
 

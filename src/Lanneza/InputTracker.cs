@@ -162,8 +162,8 @@ namespace Lanneza
 				float startDelta = 0f;
 
 				//middle between the two touches
-				Vector3 pos0 = (Vector3)Input.GetTouch (0).position;
-				Vector3 pos1 = (Vector3)Input.GetTouch (1).position;
+				Vector3 pos0 = Input.GetTouch (0).position;
+				Vector3 pos1 = Input.GetTouch (1).position;
 				pos0.z = 0f; pos1.z = 0f;
 				Vector3 newPos = (pos0 + pos1) / 2f;
 
@@ -305,9 +305,9 @@ namespace Lanneza
 
 			downCalls = General.GetAllClassesInChilds<IClickable> (downObj.transform);
 
-			foreach (IClickable onFrame in downCalls)
+			foreach (IClickable clickable in downCalls)
 			{
-				onFrame.Down ();
+				clickable.Down ();
 			}
 		}
 
@@ -316,9 +316,9 @@ namespace Lanneza
 			if (downCalls == null || downCalls.Count == 0)
 				return;
 
-			foreach (IClickable onFrame in downCalls)
+			foreach (IClickable clickable in downCalls)
 			{
-				onFrame.Drag ();
+				clickable.Drag ();
 			}
 		}
 
@@ -327,9 +327,9 @@ namespace Lanneza
 			if (downCalls == null || downCalls.Count == 0)
 				return;
 
-			foreach (IClickable onFrame in downCalls)
+			foreach (IClickable clickable in downCalls)
 			{
-				onFrame.Click ();
+				clickable.Click ();
 			}
 		}
 
@@ -338,9 +338,9 @@ namespace Lanneza
 			if (downCalls == null || downCalls.Count == 0)
 				return;
 
-			foreach (IClickable onFrame in downCalls)
+			foreach (IClickable clickable in downCalls)
 			{
-				onFrame.Up ();
+				clickable.Up ();
 			}
 			downCalls = null;
 		}
@@ -352,9 +352,9 @@ namespace Lanneza
 
 			hoverCalls = General.GetAllClassesInChilds<IClickable> (hoverObj.transform);
 
-			foreach (IClickable onFrame in hoverCalls)
+			foreach (IClickable clickable in hoverCalls)
 			{
-				onFrame.HoverStart ();
+				clickable.HoverStart ();
 			}
 		}
 
@@ -363,9 +363,9 @@ namespace Lanneza
 			if (hoverCalls == null || hoverCalls.Count == 0)
 				return;
 
-			foreach (IClickable onFrame in hoverCalls)
+			foreach (IClickable clickable in hoverCalls)
 			{
-				onFrame.Hover ();
+				clickable.Hover ();
 			}
 		}
 
@@ -374,9 +374,9 @@ namespace Lanneza
 			if (hoverCalls == null || hoverCalls.Count == 0)
 				return;
 			
-			foreach (IClickable onFrame in hoverCalls)
+			foreach (IClickable clickable in hoverCalls)
 			{
-				onFrame.HoverEnd ();
+				clickable.HoverEnd ();
 			}
 			hoverCalls = null;
 		}
