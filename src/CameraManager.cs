@@ -100,8 +100,6 @@ public class CameraManager : MonoBehaviour
 	{
 		Instance = this;
 
-		UIElements = new System.Collections.Generic.List<IDontControlCamera>();
-
 		// The list is filled once in Awake, so hover elements created under uiRoot later are never
 		// checked.
 		UIElements = Lanneza.General.GetAllClassesInChilds<IDontControlCamera>(uiRoot);

@@ -40,7 +40,7 @@ public class ClickableElementAnimation : MonoBehaviour
 	{
 		if (t == null) {
 			Debug.LogError ("No more parents. GetComponentInParents<" + typeof(T) + "> will return null");
-			return (T)null;
+			return null;
 		}
 		
 		T comp = t.GetComponent<T> ();

@@ -96,8 +96,7 @@ public class OrbitCam {
 
 		// The camera sits distance behind the target along its forward, so it always faces the
 		// target.
-		Vector3 negDistance = desiredTargetPosition - calcRot * Vector3.forward * distance;
-		Vector3 calcPosition = negDistance;
+		Vector3 calcPosition = desiredTargetPosition - calcRot * Vector3.forward * distance;
 
 		controller.transform.rotation = calcRot;
 		controller.transform.position = calcPosition;

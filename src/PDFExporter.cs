@@ -19,7 +19,7 @@ public class PDFExporter : MonoBehaviour {
 
 	int oldLevel;
 
-	public XmlDocument PDFContents = new System.Xml.XmlDocument();
+	public XmlDocument PDFContents = new XmlDocument();
 
 	void Awake()
 	{
@@ -43,7 +43,7 @@ public class PDFExporter : MonoBehaviour {
 		cam = Camera.main;
 
 		// Keeps the screen aspect; with texWidth equal to Screen.width, 1920x1080 gives 1080.
-		int height = Mathf.RoundToInt((float)Screen.height / (float)Screen.width * (float)texWidth);
+		int height = Mathf.RoundToInt((float)Screen.height / Screen.width * texWidth);
 
 		RenderRenderTexture renderTexture = RenderRenderTexture.NewRenderTexture(cam, texWidth, height);
 		renderTexture.Render(GotRender);

@@ -41,7 +41,7 @@ public class PopupWindow : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		//Chiudiamo al click ma solo se il click Ã¨ fuori dal window?
+		//Chiudiamo al click ma solo se il click è fuori dal window?
 		if (Lanneza.InputTracker.state == Lanneza.InputTracker.State.Start && MenuOpen)
 		{
 			var corners = Window.worldCorners;

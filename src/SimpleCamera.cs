@@ -187,8 +187,7 @@ public class SimpleCamera : MonoBehaviour {
 
 	private Vector3 OrbitPositionInit (Vector3 pos, Vector3 rot) {
 		var currentLookat = pos - Lookat.position;
-		var newPos = Lookat.position - Quaternion.Euler(rot) * Vector3.forward * currentLookat.magnitude;
-		return newPos;
+		return Lookat.position - Quaternion.Euler(rot) * Vector3.forward * currentLookat.magnitude;
 	}
 
 	private IEnumerator Zoomer (float to, float time) {

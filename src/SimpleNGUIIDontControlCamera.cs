@@ -28,9 +28,7 @@ public class SimpleNGUIIDontControlCamera : MonoBehaviour, IDontControlCamera {
 				GetWidget();
 				if (widget == null) return false;
 			}
-			var rect = GetRect();
-			bool hovered = rect.Contains(Lanneza.InputTracker.pos);
-			return hovered;
+			return GetRect().Contains(Lanneza.InputTracker.pos);
 		}
 	}
 

@@ -79,9 +79,7 @@ namespace Lanneza
 		public static float ClampRotation (this float angle, float min, float max)
 		{
 			angle = angle.NormalizeRotation ();
-			float returnValue = Mathf.Clamp (angle, min, max);
-			angle = returnValue;
-			return returnValue;
+			return Mathf.Clamp (angle, min, max);
 		}
 	}
 }

@@ -32,14 +32,12 @@ namespace Lanneza
 		{
 			List<T> list = new List<T> ();
 
-			Transform result = parent;
-
 			foreach (Transform child in parent)
 			{
 				list.AddRange (GetAllClassesInChilds<T> (child));
 			}
 
-			T component = result.GetComponent (typeof(T)) as T;
+			T component = parent.GetComponent (typeof(T)) as T;
 			if (component != null)
 			{
 				list.Add (component);

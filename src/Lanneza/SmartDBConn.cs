@@ -43,7 +43,7 @@ namespace Lanneza
 		public XmlDocument ResetRequest()
 		{
 			request = new XmlDocument();
-			XmlElement dataElem = request.CreateElement("data");;
+			XmlElement dataElem = request.CreateElement("data");
 			request.AppendChild(dataElem);
 
 			return request;
