@@ -1,4 +1,4 @@
-// Jobs 1-6 and 8: the views, their switching and menu, input tracking and camera fitting.
+// The views, their switching and menu, input tracking and camera fitting.
 using System.Collections.Generic;
 using System.Linq;
 using Lanneza;

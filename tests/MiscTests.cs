@@ -1,4 +1,4 @@
-// Jobs 7, 9, 18, 20-23: animation, encryption, XML serialisation, adaptive quality, world UVs, helpers, inventory.
+// Animation, encryption, XML serialisation, adaptive quality, world UVs, helpers, inventory.
 using System.Collections.Generic;
 using Lanneza;
 using UnityEngine;

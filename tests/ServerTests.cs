@@ -1,4 +1,4 @@
-// Jobs 10, 11, 19 against the server stand-in, reached through http_proxy (read once a process: one fixture).
+// Server requests, login and PDF upload against the server stand-in, reached through http_proxy (read once a process: one fixture).
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -1,4 +1,4 @@
-// Jobs 12-17: theming, layout scaling, sky time, popup window, click ripple, viewport camera.
+// Theming, layout scaling, sky time, popup window, click ripple, viewport camera.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
